@@ -74,6 +74,6 @@ public static class Program
         string place = ridden != null ? "riding " + ridden.name : hunger.move.isGrounded ? "on a surface" : "in the air";
         string round = !hunger.isOver ? "on" : hunger.wonPanel.activeSelf ? "won" : "lost";
         return status + " | creature " + hunger.move.transform.position + " " + place + " | satiety " + hunger.satietyScore.ToString("0.0")
-            + " | soldiers " + string.Join(" ", soldiers.Select(s => s.name + " " + s.transform.position)) + " | camera " + Camera.main.transform.position + " | round " + round;
+            + " | soldiers " + string.Join(" ", soldiers.Select(s => s.name + (s.GetComponent<EnemyController>().isFaceRight ? " > " : " < ") + s.transform.position)) + " | camera " + Camera.main.transform.position + " | round " + round;
     }
 }
