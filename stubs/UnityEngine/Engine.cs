@@ -172,7 +172,7 @@ namespace UnityEngine
         public int layer;
         public bool activeSelf = true;
         public Transform transform;
-        public List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
         internal bool destroyed;
         internal override bool Gone => destroyed;
 
@@ -247,9 +247,9 @@ namespace UnityEngine
     public class Transform : Component
     {
         public Vector3 localPosition;
-        public float localAngle;
+        internal float localAngle;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        public List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
         // Setting the parent keeps the local values.

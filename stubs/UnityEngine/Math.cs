@@ -73,7 +73,7 @@ namespace UnityEngine
     /// </summary>
     public struct Quaternion
     {
-        public float angle;
+        internal float angle;
 
         public static Quaternion identity => new Quaternion();
 

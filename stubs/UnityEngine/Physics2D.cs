@@ -139,9 +139,10 @@ namespace UnityEngine
                     now.Add((a, b));
                 }
             }
+            // Pairs that ended get Exit, unless a side was destroyed.
             var before = pairs;
             pairs = now;
-            foreach (var (a, b) in before.Where(p => !now.Contains(p)))
+            foreach (var (a, b) in before.Where(p => !now.Contains(p) && p.Item1 != null && p.Item2 != null))
             {
                 Message(a, b, "Exit");
             }
