@@ -16,7 +16,7 @@ namespace UnityEngine
         public static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static Vector3 mouse = new Vector3(400, 300, 0);
         internal static List<GameObject> objects = new List<GameObject>();
-        internal static List<GameObject> destroyed = new List<GameObject>();
+        internal static HashSet<GameObject> destroyed = new HashSet<GameObject>();
         internal static List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static string activeScene, sceneToLoad;
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -161,8 +161,10 @@ namespace UnityEngine
 
         public static void Destroy(GameObject obj)
         {
-            Console.WriteLine("- " + obj.name);
-            Engine.destroyed.Add(obj);
+            if (Engine.destroyed.Add(obj))
+            {
+                Console.WriteLine("- " + obj.name);
+            }
         }
     }
 
