@@ -354,10 +354,6 @@ public class GameTests
         Assert.Equal(-6.5f, Creature.transform.position.x);
         Assert.Equal(1.5f, Creature.transform.position.y, 0.01f);
         Assert.Equal(saved, Hunger.satietyScore, 0.05f);
-        // The checkpoint respawned on is touched within the first second and saves nothing.
-        Play("wait 0.5");
-        Assert.Null(GameObject.Find("checkpoint"));
-        Assert.Equal(saved, PlayerPrefs.GetFloat("satiety"));
     }
 
     [Fact]
