@@ -109,11 +109,11 @@ public class NaturalIntellegent : MonoBehaviour
     }
     private void HandleCombat()
     {
-        // Target gone, e.g. eaten or destroyed: sight is cleared and the state is left unchanged
-        // this frame.
+        // Target gone, e.g. eaten or destroyed: sight is cleared and the soldier goes idle.
         if(playerTransform == null)
         {
             isPlayerVisibleThisFrame = false;
+            currentState = State.Idle;
             return;
         }
         if(!isPlayerVisibleThisFrame)

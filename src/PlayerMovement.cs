@@ -54,8 +54,12 @@ public class PlayerMovement : MonoBehaviour
         {
             holdJumpTime = Time.time;
         }
-        // Zero holdJumpTime marks no press started on the ground, so releases after a fall are
-        // ignored.
+        // Zero holdJumpTime marks no press started on the ground; a release in the air clears it,
+        // so a press in the air released after landing is ignored.
+        if (Input.GetKeyUp(KeyCode.Space) && !isGrounded)
+        {
+            holdJumpTime = 0;
+        }
         if (Input.GetKeyUp(KeyCode.Space) && isGrounded && holdJumpTime != 0)
         {
             // Hold time as 0 to 1 of maxJumpDownTime; holding 1.25 s of 2.5 gives 0.5, halfway

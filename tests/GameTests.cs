@@ -123,6 +123,11 @@ public class GameTests
         Load("Level");
         Play("wait 0.1", "hold Space 5");
         Assert.Equal(16, Body.velocity.y, 0.05f);
+
+        // A hold from the ceiling let go in the air, then a press in the air let go on the wall: no jump.
+        Load("Level");
+        Play("wait 0.1", "hold Space 1", "wait 0.5", "hold Space+A 0.5", "hold Space 0.5");
+        Assert.True(Creature.isGrounded);
     }
 
     [Fact]
@@ -245,6 +250,13 @@ public class GameTests
         var soldier = Get<EnemyController>("s1");
         Assert.False(Get<NaturalIntellegent>("s1").isPlayerVisibleThisFrame);
         Assert.Equal(5, soldier.currentBulletCount);
+        Assert.True(soldier.isFaceRight || soldier.moveDirection != 0);
+
+        // s2 sees the ridden s1's head, not the creature thrown up from it; once s1 is eaten he idles again.
+        Ride();
+        GameObject.Find("s1").transform.position = new Vector3(2.22f, 0.9f, 0);
+        Play("wait 0.02", "hold E 0.02", "wait 0.5");
+        soldier = Get<EnemyController>("s2");
         Assert.True(soldier.isFaceRight || soldier.moveDirection != 0);
     }
 
