@@ -122,9 +122,9 @@ public class EnemyController : MonoBehaviour
         //--------------------------------
         
         
-        Vector2 direction2 = target.position - gun.position;
+        Vector2 aimDirection = target.position - gun.position;
         // The +90 offset matches bullets and guns whose forward is their negative up axis.
-        float rotZ = Mathf.Atan2(direction2.y, direction2.x) * Mathf.Rad2Deg + 90f;
+        float rotZ = Mathf.Atan2(aimDirection.y, aimDirection.x) * Mathf.Rad2Deg + 90f;
         Quaternion targetRot = Quaternion.Euler(0f, 0f, rotZ);
 
         gun.rotation = Quaternion.Lerp(gun.rotation, targetRot, rotationGunSpeed * Time.deltaTime);
@@ -142,8 +142,7 @@ public class EnemyController : MonoBehaviour
         float angle = gun.eulerAngles.z * multiplier;
         leftArm.eulerAngles = new Vector3(0,0,angle);
 
-        float angle2 = gun.eulerAngles.z * 1f;
-        rightArm.eulerAngles = new Vector3(0,0,angle2);
+        rightArm.eulerAngles = new Vector3(0,0,gun.eulerAngles.z);
     }
     
     /// <summary>
@@ -159,12 +158,12 @@ public class EnemyController : MonoBehaviour
         float randomAngle = Random.Range(-spread,spread);
         // Spread permanently rotates the gun; the Lerp in Update pulls it back toward the target.
         gun.Rotate(0, 0, randomAngle);
-        GameObject bullet2 = Instantiate(bullet, pointOfFire.position, gun.rotation);
+        GameObject firedBullet = Instantiate(bullet, pointOfFire.position, gun.rotation);
         if(isPlayerControlled)
         {
             // Retagging keeps player shots from killing the player and lets enemies tell them
             // apart.
-            bullet2.tag = "playerBullet";
+            firedBullet.tag = "playerBullet";
         }
         Instantiate(shotEffect, pointOfFire.position, Quaternion.identity);
         source.PlayOneShot(shotSound);
