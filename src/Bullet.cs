@@ -32,7 +32,7 @@ public class Bullet : MonoBehaviour
             // Clearing the tag stops other scripts that match on bullet tags from treating the
             // spent bullet as live.
             gameObject.tag = "Untagged";
-            rb.velocity = new Vector2(0, 0);
+            rb.velocity = Vector2.zero;
             source.PlayOneShot(sound);
             toDel = true;
         }

@@ -36,7 +36,7 @@ public class PlayerMovement : MonoBehaviour
     }
     public void Dead()
     {
-        rb.velocity = new Vector2(0, 0);
+        rb.velocity = Vector2.zero;
         rb.gravityScale = 1;
     }
     private float holdJumpTime;
@@ -64,9 +64,9 @@ public class PlayerMovement : MonoBehaviour
         {
             // Hold time as 0 to 1 of maxJumpDownTime; holding 1.25 s of 2.5 gives 0.5, halfway
             // between min and max force.
-            float holdDuration = Mathf.Clamp01((Time.time - holdJumpTime) / maxJumpDownTime);
+            float holdFraction = Mathf.Clamp01((Time.time - holdJumpTime) / maxJumpDownTime);
             holdJumpTime = 0;
-            float jumpForce = Mathf.Lerp(minJumpForce, maxJumpForce, holdDuration);
+            float jumpForce = Mathf.Lerp(minJumpForce, maxJumpForce, holdFraction);
             Jump(jumpForce);
         }
 
@@ -74,7 +74,7 @@ public class PlayerMovement : MonoBehaviour
         if(Input.GetKey(KeyCode.S) && isGrounded == false && isPunchedDown == false)
         {
             Debug.Log("down");
-            rb.AddForce(new Vector2(0, -1) * 600);
+            rb.AddForce(Vector2.down * 600);
             isPunchedDown = true;
         }
         if(jumpDisableTimer > 0)
@@ -107,8 +107,7 @@ public class PlayerMovement : MonoBehaviour
         rb.gravityScale = 1;
         // Short delay stops OnCollisionStay2D regrounding the creature in the frame it leaves.
         jumpDisableTimer = 0.1f;
-        Vector2 jumpDirection = surfaceNormal;
-        rb.AddForce(jumpDirection * jumpForce, ForceMode2D.Impulse);
+        rb.AddForce(surfaceNormal * jumpForce, ForceMode2D.Impulse);
     }
     public void JumpFromHead(Vector3 headPosition)
     {
